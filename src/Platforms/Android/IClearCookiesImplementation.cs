@@ -1,0 +1,14 @@
+using Android.Webkit;
+
+using Branevel.Mobile.Helpers;
+
+namespace Branevel.Mobile.Platforms.Android
+{
+    public class IClearCookiesImplementation : IClearCookies
+    {
+        public void Clear()
+        {
+            global::Android.Webkit.CookieManager.Instance.RemoveAllCookie();
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System.Text.RegularExpressions;
+
+namespace Branevel.Mobile.Validations
+{
+    /// <summary>
+    /// The pattern has no anchors, so any value that contains an address-shaped part anywhere in
+    /// its text passes.
+    /// </summary>
+    public class IsValidEmailRule<T> : IValidationRule<T>
+    {
+        private Regex EmailRegex { get; set; } = new Regex(@"[a-zA-Z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-zA-Z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-zA-Z0-9](?:[a-zA-Z0-9-]*[a-zA-Z0-9])?\.)+[a-zA-Z0-9](?:[a-zA-Z0-9-]*[a-zA-Z0-9])?");
+
+        public string ValidationMessage { get; set; }
+
+        public bool Check(T value)
+        {
+            return EmailRegex.IsMatch($"{value}");
+        }
+    }
+}

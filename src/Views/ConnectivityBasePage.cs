@@ -1,0 +1,57 @@
+using System;
+using Microsoft.Maui;
+using CommunityToolkit.Maui.Behaviors;
+using Branevel.Mobile.Helpers;
+using Branevel.Mobile.Models;
+using Branevel.Mobile.ViewModels.Base;
+
+namespace Branevel.Mobile.Views;
+
+public class ConnectivityBasePage : BasePage
+{
+	protected ViewModelBase BaseModel
+	{ 
+		get => BindingContext as ViewModelBase;
+	}
+
+    public ConnectivityBasePage()
+	{ 
+		MessagingCenter.Subscribe<App, bool>(this, "ConnectivityChanged", (sender, isNotConnected) => 
+		{
+			if (BaseModel.IsNotConnected != isNotConnected)
+			{
+				BaseModel.IsNotConnected = isNotConnected;
+
+                OnConnectivityChanged(!isNotConnected);
+            }
+        });
+    }
+
+    protected override void OnAppearing()
+    {
+        base.OnAppearing();
+
+        BaseModel.IsNotConnected = Microsoft.Maui.Networking.Connectivity.NetworkAccess != NetworkAccess.Internet;
+
+        SetStatusBar();
+	}
+
+    protected override void OnDisappearing()
+    {
+        base.OnDisappearing();
+
+        BaseModel.IsNotConnected = Microsoft.Maui.Networking.Connectivity.NetworkAccess != NetworkAccess.Internet;
+    }
+
+    protected virtual void SetStatusBar()
+    {
+        var statusBarBehavior = new StatusBarBehavior
+        {
+            StatusBarColor = ColorHelper.GetColor(ColorEnum.MainColor),
+            StatusBarStyle = CommunityToolkit.Maui.Core.StatusBarStyle.LightContent
+        };
+        Behaviors.Add(statusBarBehavior);
+    }
+
+	public virtual void OnConnectivityChanged(bool isConnected) { }
+}
