@@ -2,7 +2,7 @@ namespace Branevel.Mobile.Resources
 {
     public static class AppResourcesExtend
     {
-        public static string Format(string value, params object[] args)
+        public static string Format(this string value, params object[] args)
         {
             return string.Format(value, args);
         }

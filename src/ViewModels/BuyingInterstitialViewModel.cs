@@ -153,7 +153,7 @@ namespace Branevel.Mobile.ViewModels
         /// Runs only once a scenario has enabled the button. A new command instance is created on
         /// each read.
         /// </summary>
-        public IAsyncCommand LaunchBrowserOutCommand => new AsyncCommand(LaunchBrowserOutAsync, onCanExecute: () => IsLaunchBrowserOutButtonEnabled);
+        public IAsyncCommand LaunchBrowserOutCommand => new AsyncCommand(LaunchBrowserOutAsync, canExecute: () => IsLaunchBrowserOutButtonEnabled);
 
         /// <summary>
         /// Set from the view. The scenarios call these without null checks, so they must be

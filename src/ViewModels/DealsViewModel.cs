@@ -8,7 +8,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Controls;
-using Branevel.Mobile.Converters;
 using Branevel.Mobile.Models.Deal;
 using Branevel.Mobile.Models.Shop;
 using Branevel.Mobile.Services.Dialog;

@@ -1,7 +1,6 @@
 using Branevel.Mobile.ViewModels;
 using Branevel.Mobile.Controls;
 using Branevel.Mobile.Services;
-using Branevel.Mobile.Libraries;
 
 namespace Branevel.Mobile.Views;
 

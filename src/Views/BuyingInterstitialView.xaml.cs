@@ -15,9 +15,17 @@ public partial class BuyingInterstitialView : PopModalPage
 	{
         InitializeComponent();
         BindingContext = buyingInterstitialViewModel;
+        buyingInterstitialViewModel.IsCashbackAnimateCommand = new Command(PlayAnimation);
+        buyingInterstitialViewModel.IsCodeAnimateCommand = new Command(PlayAnimation);
+        buyingInterstitialViewModel.IsCodeAndCashbackAnimateCommand = new Command(PlayAnimation);
 
         double heightRequest = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density;
         lottieView.HeightRequest = heightRequest * 20.0 / 100.0;
+    }
+
+    private void PlayAnimation()
+    {
+        lottieView.IsAnimationEnabled = true;
     }
 
 	protected override void SetStatusBar()

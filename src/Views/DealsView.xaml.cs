@@ -1,11 +1,9 @@
 using Microsoft.Maui;
-using Branevel.Mobile.Adapters.Skia.Base;
 using Branevel.Mobile.Helpers;
 using Branevel.Mobile.Models;
-using Branevel.Mobile.Models.Responses.Merchant;
-using Branevel.Mobile.Models.Responses.Skia;
+using Branevel.Mobile.Models.Deal;
+using CommunityToolkit.Maui.Views;
 using Branevel.Mobile.ViewModels;
-using SkiaSharp.Views.Maui.Controls;
 using Microsoft.Maui.Platform;
 using Microsoft.Maui.Graphics;
 using CommunityToolkit.Maui.Behaviors;
@@ -19,5 +17,10 @@ public partial class DealsView : BuyingModalPage
     {
         InitializeComponent();
         BindingContext = dealsViewModel;
+    }
+
+    private void Expander_ExpandedChanged(object sender, EventArgs e)
+    {
+        ((DealsViewModel)BindingContext).ToggleConditionsCommand.Execute(new ToggleConditionsModel { ScrollView = dealsScrollView, Expander = (Expander)sender });
     }
 }

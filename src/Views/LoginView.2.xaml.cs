@@ -1,10 +1,7 @@
 using CommunityToolkit.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
-using Branevel.Mobile.API.Controllers;
-using Branevel.Mobile.API.Core;
 using Branevel.Mobile.Controls;
-using Branevel.Mobile.Core.Helpers;
 using Branevel.Mobile.Resources;
 using Branevel.Mobile.ViewModels;
 using iOSPage = Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.Page;

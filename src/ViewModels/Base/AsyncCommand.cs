@@ -164,4 +164,28 @@ namespace Branevel.Mobile.ViewModels.Base
         }
         #endregion
     }
+
+    /// <summary>
+    /// Async Command whose delegate takes the command parameter as a T
+    /// </summary>
+    public class AsyncCommand<T> : AsyncCommand
+    {
+        /// <summary>
+        /// Constructor of the Async Command
+        /// </summary>
+        public AsyncCommand(Func<T, Task> execute)
+            : base(o => execute(o is T value ? value : default))
+        {
+            if (execute == null)
+                throw new ArgumentNullException("execute");
+        }
+    }
+
+    /// <summary>
+    /// Receives the exceptions of commands run through ICommand.Execute
+    /// </summary>
+    public interface IAsyncErrorHandler
+    {
+        void HandleError(Exception ex);
+    }
 }

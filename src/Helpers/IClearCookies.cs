@@ -1,0 +1,7 @@
+namespace Branevel.Mobile.Helpers
+{
+    public interface IClearCookies
+    {
+        void Clear();
+    }
+}

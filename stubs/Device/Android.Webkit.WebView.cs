@@ -1,0 +1,131 @@
+// Stand-in for the Android SDK's WebView (no Android workload here): a web view on the phone's browser
+// engine (StandIn.Device.WebEngine), with its history, its client told when a page is finished, the
+// JavaScript interfaces the page's bridge buttons call, and the scripts the app runs in the page.
+using System.Reflection;
+using Microsoft.Maui.Dispatching;
+using StandIn.Device;
+
+namespace Android.Webkit;
+
+public class WebSettings
+{
+	public bool JavaScriptEnabled { get; set; }
+}
+
+public class WebViewClient : Java.Lang.Object
+{
+	public virtual void OnPageFinished(WebView view, string url)
+	{
+	}
+}
+
+[AttributeUsage(AttributeTargets.Method)]
+public sealed class JavascriptInterfaceAttribute : Attribute
+{
+}
+
+public class WebView : Java.Lang.Object
+{
+	readonly List<string> history = [];
+	readonly Dictionary<string, object> interfaces = [];
+	readonly IDispatcher dispatcher = Dispatcher.GetForCurrentThread();
+	WebViewClient client;
+
+	public WebView(Content.Context context)
+	{
+	}
+
+	public WebSettings Settings { get; } = new();
+
+	/// <summary>The page shown; null until the first load ends.</summary>
+	public WebPage Page { get; private set; }
+
+	/// <summary>The scripts the app ran in the page, oldest first.</summary>
+	public List<string> EvaluatedScripts { get; } = [];
+
+	/// <summary>The load under way (or the last one).</summary>
+	public Task Loading { get; private set; } = Task.CompletedTask;
+
+	public string Url => history.Count > 0 ? history[^1] : null;
+
+	public void SetWebViewClient(WebViewClient webViewClient) => client = webViewClient;
+
+	public void AddJavascriptInterface(Java.Lang.Object obj, string name) => interfaces[name] = obj;
+
+	public void LoadUrl(string url)
+	{
+		history.Add(url);
+		Load(WebEngine.GetAsync(url));
+	}
+
+	public void Reload()
+	{
+		if (Url != null)
+			Load(WebEngine.GetAsync(Url));
+	}
+
+	public bool CanGoBack() => history.Count > 1;
+
+	public void GoBack()
+	{
+		if (!CanGoBack())
+			return;
+		history.RemoveAt(history.Count - 1);
+		Load(WebEngine.GetAsync(Url));
+	}
+
+	/// <summary>The page has no script engine: the script is kept and shown, and its value is null.</summary>
+	public void EvaluateJavascript(string script, IValueCallback resultCallback)
+	{
+		EvaluatedScripts.Add(script);
+		Phone.Show("web view ran: " + script);
+		resultCallback?.OnReceiveValue(null);
+	}
+
+	/// <summary>A person taps one of the page's bridge buttons: its payload goes to the interfaces' exported invokeAction.</summary>
+	public void TapAction(string payload)
+	{
+		foreach (var target in interfaces.Values)
+			foreach (var method in target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
+				if (method.GetCustomAttribute<JavascriptInterfaceAttribute>() != null
+					&& method.GetCustomAttribute<Java.Interop.ExportAttribute>()?.Name == "invokeAction")
+					method.Invoke(target, [payload]);
+	}
+
+	/// <summary>A person follows a link or sends a form of the page.</summary>
+	public void Open(string url) => LoadUrl(url);
+
+	public void Submit(WebForm form)
+	{
+		var page = Page;
+		Load(WebEngine.SubmitAsync(page, form), addToHistory: true);
+	}
+
+	void Load(Task<WebPage> loading, bool addToHistory = false)
+	{
+		Loading = Finish();
+
+		async Task Finish()
+		{
+			var page = await loading;
+			void Done()
+			{
+				if (page.ExternalUrl != null)
+				{
+					Phone.Show("No app can open " + page.ExternalUrl);
+					return;
+				}
+				if (addToHistory)
+					history.Add(page.Url);
+				else if (history.Count > 0)
+					history[^1] = page.Url;
+				Page = page;
+				client?.OnPageFinished(this, page.Url);
+			}
+			if (dispatcher == null || !dispatcher.IsDispatchRequired)
+				Done();
+			else
+				await dispatcher.DispatchAsync(Done);
+		}
+	}
+}

@@ -1,0 +1,108 @@
+// Stand-in for the shop's front site shown in the app's web view: one page offering, as buttons, each
+// action the site sends to the app through the web view's JavaScript bridge, and the merchant pages.
+using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using static StandIn.Server.StandInServerHost;
+
+namespace StandIn.Server;
+
+internal static class FrontSite
+{
+    /// <summary>Cookie the app sets in the web view after login, holding the access token.</summary>
+    internal const string AccessTokenCookie = "access_token";
+
+    static readonly JsonSerializerOptions PayloadJson = new(JsonSerializerDefaults.Web) { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+    public static void Map(WebApplication app)
+    {
+        var state = StateOf(app);
+
+        app.MapGet("/", (HttpRequest r) =>
+        {
+            var origin = Origin(r);
+            var user = state.UserOfAccessToken(r.Cookies[AccessTokenCookie]) ?? state.UserOfAccessToken(Bearer(r));
+            var sb = new StringBuilder();
+
+            if (user == null)
+                sb.Append("<p id=\"who\">Not signed in.</p>\n");
+            else
+            {
+                var linked = new[] { "Facebook", "Google", "Apple" }.Where(user.HasProvider).ToArray();
+                sb.Append($"<p id=\"who\">Signed in as {Html($"{user.FirstName} {user.LastName}".Trim())} ({Html(user.Email)}), id {Html(user.Id)}; linked accounts: {Html(linked.Length == 0 ? "none" : string.Join(", ", linked))}.</p>\n");
+            }
+
+            if (r.Query.Count > 0)
+            {
+                sb.Append("<h2>Returned to the site</h2>\n<ul id=\"query\">\n");
+                foreach (var p in r.Query) sb.Append($"<li>{Html(p.Key)} = {Html(p.Value.ToString())}</li>\n");
+                sb.Append("</ul>\n");
+            }
+
+            sb.Append("<h2>Account</h2>\n");
+            if (user == null)
+            {
+                sb.Append(Button("Log in", "login", new
+                {
+                    redirectToUrl = origin + "/", sponsorshipCode = (string)null, shopId = 0, partnerId = 0, registrationShopType = 0, hasConfirmedEmail = false,
+                }));
+                sb.Append(Button("Register", "register", RegisterData(origin, null)));
+                var sponsorship = state.Data.Sponsorships.FirstOrDefault();
+                if (sponsorship != null)
+                    sb.Append(Button($"Register with sponsorship code {sponsorship.Code} ({sponsorship.ProposerName})", "register", RegisterData(origin, sponsorship.Code)));
+            }
+            else
+            {
+                sb.Append(Button("Log out", "logout", new { }));
+                foreach (var provider in new[] { "Facebook", "Apple", "Google" })
+                    sb.Append(Button($"Associate my {provider} account", "associateThirdParty", new { thirdPartyAuthService = provider, userId = user.Id }));
+                sb.Append(Button("Send my user info to the app", "userInfo", UserInfo(user)));
+            }
+
+            sb.Append("<h2>Shops</h2>\n");
+            foreach (var shop in state.Data.Shops)
+            {
+                var hasCode = shop.Deals.Count > 0;
+                var kind = shop.IsCashback && hasCode ? $"cashback {shop.CashbackValue} and a code"
+                    : shop.IsCashback ? $"cashback {shop.CashbackValue}"
+                    : hasCode ? "a code" : "an offer";
+                if (shop.MobileAffiliateOpeningType == 2) kind += ", opens in the default browser";
+                sb.Append(Button($"{shop.Name}: {kind}", "openMerchantWebsite", new
+                {
+                    redirectToUrl = $"{origin}/merchant/{shop.Id}", shopId = shop.Id, dealId = shop.Deals.FirstOrDefault()?.Id,
+                }));
+            }
+
+            sb.Append("<h2>App</h2>\n");
+            sb.Append(Button("App infos", "appInfos", new { }));
+            return Page("Telririo — front site stand-in", sb.ToString());
+        });
+
+        app.MapGet("/merchant/{shopId}", (string shopId) =>
+        {
+            var shop = int.TryParse(shopId, out var id) ? state.Data.Shops.FirstOrDefault(s => s.Id == id) : null;
+            if (shop == null) return Page("Unknown shop", $"<p>No shop {Html(shopId)}.</p>", 404);
+            return Page($"Shop {shop.Name} — merchant site stand-in", $"<p>Welcome to {Html(shop.Name)}. This page stands in for the merchant's site.</p>");
+        });
+    }
+
+    static object RegisterData(string origin, string sponsorshipCode) => new
+    {
+        redirectToUrl = origin + "/", sponsorshipCode, shopId = 0, partnerId = 0, registrationShopType = 0, newsletterOptIn = false, cguAccepted = false,
+    };
+
+    /// <summary>The user as the app's Models.User.UserInfo.</summary>
+    static object UserInfo(UserRecord u) => new
+    {
+        id = u.Id, email = u.Email, firstName = u.FirstName, lastName = u.LastName, address = u.Address, zip = u.Zip, city = u.City,
+        countryId = (int?)null, phoneNumber = u.PhoneNumber, birthdayDate = (DateTime?)null, gender = (int?)null, creationDate = u.CreationDate,
+        hasPassword = u.Password != null, isFacebook = u.HasProvider("Facebook"), isApple = u.HasProvider("Apple"), isGoogle = u.HasProvider("Google"),
+        emailConfirmed = u.EmailConfirmed, isDisabled = false, nbDaysDeleteAccount = (int?)null, isWalkthrough = false,
+    };
+
+    static string Button(string label, string action, object data)
+    {
+        var payload = JsonSerializer.Serialize(new { action, data }, PayloadJson);
+        return $"<button data-payload=\"{Html(payload)}\">{Html(label)}</button>\n";
+    }
+}
