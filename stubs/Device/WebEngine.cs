@@ -49,6 +49,11 @@ public static class WebEngine
 		Timeout = TimeSpan.FromSeconds(30)
 	};
 
+	static int pending;
+
+	/// <summary>The loads under way.</summary>
+	public static int Pending => Volatile.Read(ref pending);
+
 	public static Task<WebPage> GetAsync(string url) => SendAsync(HttpMethod.Get, url, null);
 
 	/// <summary>Sends a form as a person would: its fields with their values, to its action.</summary>
@@ -71,6 +76,19 @@ public static class WebEngine
 	static bool IsHttp(string url) => url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase);
 
 	static async Task<WebPage> SendAsync(HttpMethod method, string url, HttpContent content)
+	{
+		Interlocked.Increment(ref pending);
+		try
+		{
+			return await FetchAsync(method, url, content);
+		}
+		finally
+		{
+			Interlocked.Decrement(ref pending);
+		}
+	}
+
+	static async Task<WebPage> FetchAsync(HttpMethod method, string url, HttpContent content)
 	{
 		for (var hops = 0; hops < 10; hops++)
 		{
@@ -135,7 +153,9 @@ public static class WebEngine
 				AutoSubmit = Attribute(f.Groups[1].Value, "data-autosubmit") == "true"
 			};
 			string label = null;
-			foreach (Match part in Regex.Matches(f.Groups[2].Value, @"<label\b[^>]*>([\s\S]*?)</label>|<(input|textarea|select)\b([^>]*)>|<button\b([^>]*)>([\s\S]*?)</button>", RegexOptions.IgnoreCase))
+			// A label around its input: the label's text, then the input.
+			var body = Regex.Replace(f.Groups[2].Value, @"<label\b[^>]*>([^<]*)(<(?:input|textarea|select)\b[^>]*>)\s*</label>", "<label>$1</label>$2", RegexOptions.IgnoreCase);
+			foreach (Match part in Regex.Matches(body, @"<label\b[^>]*>([\s\S]*?)</label>|<(input|textarea|select)\b([^>]*)>|<button\b([^>]*)>([\s\S]*?)</button>", RegexOptions.IgnoreCase))
 			{
 				if (part.Groups[1].Success)
 					label = Text(part.Groups[1].Value);
