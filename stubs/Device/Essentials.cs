@@ -130,6 +130,7 @@ public static class Essentials
 		Set(typeof(Microsoft.Maui.Networking.Connectivity), "SetCurrent", Connectivity);
 		Set(typeof(AppInfo), "SetCurrent", new PhoneAppInfo());
 		Set(typeof(DeviceDisplay), "SetCurrent", new PhoneDisplay());
+		DependencyService.RegisterSingleton<IFontNamedSizeService>(new PhoneFontSizes());
 		typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.NonPublic | BindingFlags.Static)
 			.Invoke(null, [(Func<bool>)(() => !Ui.IsDispatchRequired), (Action<Action>)(a => Ui.Dispatch(a))]);
 	}
@@ -269,6 +270,20 @@ public static class Essentials
 		public AppTheme RequestedTheme => AppTheme.Light;
 		public AppPackagingModel PackagingModel => AppPackagingModel.Packaged;
 		public LayoutDirection RequestedLayoutDirection => LayoutDirection.LeftToRight;
+	}
+
+	/// <summary>Android's text sizes for MAUI's named font sizes.</summary>
+	sealed class PhoneFontSizes : IFontNamedSizeService
+	{
+		public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+		{
+			NamedSize.Micro => 10,
+			NamedSize.Small or NamedSize.Default or NamedSize.Header => 14,
+			NamedSize.Medium or NamedSize.Body or NamedSize.Subtitle => 16,
+			NamedSize.Large => 22,
+			NamedSize.Title => 24,
+			_ => 12
+		};
 	}
 
 	sealed class PhoneDisplay : IDeviceDisplay
