@@ -100,7 +100,7 @@ public static class Screen
 			Label label => label.FormattedText?.ToString() ?? label.Text,
 			Button button => $"[{Target(button.Text, _ => button.SendClicked())}] ({button.Text}){(button.IsEnabled ? "" : " disabled")}",
 			ImageButton imageButton => $"[{Target("image", _ => imageButton.SendClicked())}] (image)",
-			CheckBox checkBox => $"[{Target("check", _ => checkBox.IsChecked = !checkBox.IsChecked)}] [{(checkBox.IsChecked ? "x" : " ")}]",
+			CheckBox checkBox => $"[{Target(checkBox.IsChecked ? "[x]" : "[ ]", _ => checkBox.IsChecked = !checkBox.IsChecked)}] {(checkBox.IsChecked ? "[x]" : "[ ]")}",
 			Entry entry => $"[{Target(entry.Placeholder ?? "entry", a => entry.Text = Typed(a, entry.Text))}] {entry.Placeholder}: {entry.Text}",
 			ActivityIndicator indicator => indicator.IsRunning ? "(busy...)" : null,
 			_ => null

@@ -107,7 +107,7 @@ public sealed class PhoneFixture : IAsyncLifetime
 	/// <summary>Signs in by e-mail through the login screen and the identity page.</summary>
 	public async Task SignIn(string email = "alice.martin@example.com", string password = "Alice-2024")
 	{
-		await Home();
+		await SignOut();
 		await Tap("Log in");
 		await Tap("Adresse e-mail");
 		await Type("E-mail", email);
