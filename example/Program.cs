@@ -20,10 +20,11 @@ await Essentials.RunAsync(() =>
 	return Task.CompletedTask;
 });
 
-await Essentials.Ui.DispatchAsync(Screen.Render); // the first drawing gives the web view its handler
 var pushes = 0;
 while (true)
 {
+	await Settle();
+	await Essentials.Ui.DispatchAsync(Screen.Render); // a web view shown anew starts loading
 	await Settle();
 	if (!user.Asking)
 		Console.WriteLine(await Essentials.Ui.DispatchAsync(Screen.Render));

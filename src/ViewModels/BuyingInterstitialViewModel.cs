@@ -238,6 +238,7 @@ namespace Branevel.Mobile.ViewModels
             set
             {
                 _shopNativeAppViewModel = value;
+                OnPropertyChanged(nameof(ShopNativeAppViewModel));
                 CookiesWarningMessage = AppResourcesExtend.Format(AppResources.MobileAppNative__BuyingInterstitial_Cookies_Warning, new object[] { _shopNativeAppViewModel.Name });
             }
         }

@@ -111,7 +111,7 @@ public static class Screen
 		{
 			var label = line ?? string.Join(" ", Texts(view));
 			var lines = Math.Max(1, label.Split('\n').Length);
-			line = $"[{Target(label, a => SendTap(tap, (View)element, lines, int.Parse(a[4..])))}] {(line == null ? "(tap) " + label.Replace('\n', '/') : line.Replace("\n", $"\n{indent}  "))}";
+			line = $"[{Target(label, a => SendTap(tap, (View)element, lines, int.Parse(a[4..])))}] {(line == null ? "(tap) " + label.Replace('\n', '/') : line.Replace("\n", $"\n{indent}  "))}{(element.IsEnabled ? "" : " disabled")}";
 			if (view is Layout or ContentView or Border)
 				children = [];
 		}

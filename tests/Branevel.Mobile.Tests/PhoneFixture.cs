@@ -52,6 +52,8 @@ public sealed class PhoneFixture : IAsyncLifetime
 	public async Task<string> Screen()
 	{
 		await Settle();
+		await Essentials.Ui.DispatchAsync(StandIn.Device.Screen.Render); // a web view shown anew starts loading
+		await Settle();
 		return await Essentials.Ui.DispatchAsync(StandIn.Device.Screen.Render);
 	}
 
