@@ -52,6 +52,7 @@ void Run(string[] words)
 		case "tap": Screen.Tap(int.Parse(words[1]), words.Length > 2 ? int.Parse(words[2]) : 1); break;
 		case "type": Screen.Type(int.Parse(words[1]), words.Length > 2 ? words[2] : ""); break;
 		case "back": Screen.Back(); break;
+		case "home": Screen.LeaveAndComeBack(); break;
 		case "open": Phone.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(words[1]))); break;
 		case "offline": Essentials.Connectivity.Switch(false); break;
 		case "online": Essentials.Connectivity.Switch(true); break;
@@ -70,7 +71,7 @@ void Run(string[] words)
 		case "notification": Phone.Tap(Phone.Notifications[int.Parse(words[1]) - 1]); break;
 		case "install": Phone.InstalledPackages[words[1]] = true; break;
 		default:
-			Console.WriteLine("  commands: tap N [LINE] | type N TEXT | back | open URL | offline | online | push TITLE|BODY[|URL]");
+			Console.WriteLine("  commands: tap N [LINE] | type N TEXT | back | home (leave and come back) | open URL | offline | online | push TITLE|BODY[|URL]");
 			Console.WriteLine("            notifications | notification N | install PACKAGE | quit; a dialog is answered by its number");
 			break;
 	}

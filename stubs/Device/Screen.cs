@@ -76,6 +76,14 @@ public static class Screen
 			_ = Window.Page.Navigation.PopModalAsync();
 	}
 
+	/// <summary>The person leaves the app (home button) and comes back to it.</summary>
+	public static void LeaveAndComeBack()
+	{
+		IWindow window = Window;
+		window.Stopped();
+		window.Resumed();
+	}
+
 	static int Target(string text, Action<string> act)
 	{
 		targets.Add((text, act));
