@@ -24,6 +24,8 @@ var pushes = 0;
 while (true)
 {
 	await Settle();
+	if (Phone.HasQuit)
+		break;
 	await Essentials.Ui.DispatchAsync(Screen.Render); // a web view shown anew starts loading
 	await Settle();
 	if (!user.Asking)
@@ -70,9 +72,10 @@ void Run(string[] words)
 			break;
 		case "notification": Phone.Tap(Phone.Notifications[int.Parse(words[1]) - 1]); break;
 		case "install": Phone.InstalledPackages[words[1]] = true; break;
+		case "notifications-allowed": Phone.NotificationsEnabled = words.ElementAtOrDefault(1) != "no"; break;
 		default:
 			Console.WriteLine("  commands: tap N [LINE] | type N TEXT | back | home (leave and come back) | open URL | offline | online | push TITLE|BODY[|URL]");
-			Console.WriteLine("            notifications | notification N | install PACKAGE | quit; a dialog is answered by its number");
+			Console.WriteLine("            notifications | notification N | notifications-allowed [no] | install PACKAGE | quit; a dialog is answered by its number");
 			break;
 	}
 }
@@ -128,8 +131,8 @@ sealed class ConsoleUser : IPhoneUser
 	public async Task<string> ChooseAsync(string title, string message, IReadOnlyList<string> buttons)
 	{
 		var list = string.Join("  ", buttons.Select((b, i) => $"[{i + 1}] {b}"));
-		var line = await Ask($"== {title}\n   {message}\n   {list}   (number, or empty to dismiss)");
-		return int.TryParse(line, out var n) && n >= 1 && n <= buttons.Count ? buttons[n - 1] : null;
+		var line = await Ask($"== {title}\n   {message}\n   {list}   (number or text; empty to dismiss)");
+		return int.TryParse(line, out var n) && n >= 1 && n <= buttons.Count ? buttons[n - 1] : buttons.FirstOrDefault(b => b == line.Trim());
 	}
 
 	public async Task<IDictionary<string, string>> FillAsync(string title, IReadOnlyList<string> fields)

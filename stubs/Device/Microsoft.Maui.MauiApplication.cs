@@ -26,6 +26,18 @@ public abstract class MauiApplication : Context, IPlatformApplication
 		IPlatformApplication.Current = this;
 		Services = CreateMauiApp().Services;
 		Application = Services.GetRequiredService<IApplication>();
+		var handler = new ApplicationHandler();
+		handler.SetMauiContext(new MauiContext(Services));
+		Application.Handler = handler;
+	}
+
+	/// <summary>The MAUI application's handler on Android: quitting finishes the app's activities.</summary>
+	sealed class ApplicationHandler() : Microsoft.Maui.Handlers.ElementHandler<IApplication, object>(new PropertyMapper<IApplication>(), new CommandMapper<IApplication, ApplicationHandler>
+	{
+		["Terminate"] = (_, _, _) => StandIn.Device.Phone.Quit()
+	})
+	{
+		protected override object CreatePlatformElement() => new();
 	}
 }
 

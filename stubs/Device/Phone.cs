@@ -172,6 +172,18 @@ public static class Phone
 		}
 	}
 
+	/// <summary>True once the app has quit.</summary>
+	public static bool HasQuit { get; private set; }
+
+	/// <summary>The app quits: its activities are finished.</summary>
+	public static void Quit()
+	{
+		while (Stack.Count > 0)
+			Stack[^1].Finish();
+		HasQuit = true;
+		Show("The app has quit.");
+	}
+
 	/// <summary>Taps a notification: sends its content intent, and removes it when it cancels itself.</summary>
 	public static bool Tap(PostedNotification notification)
 	{
