@@ -1,4 +1,5 @@
 using Branevel.Mobile.Services.Settings;
+using Branevel.Mobile.ViewModels.Base;
 using Microsoft.Extensions.DependencyInjection;
 using StandIn.Device;
 using Xunit;
@@ -34,6 +35,21 @@ public class SignInTests(PhoneFixture phone)
 		Assert.Contains("[browser]", screen);
 		Assert.Contains("E-mail", screen);
 		Assert.Null(Store.Token);
+		Assert.True(((ViewModelBase)StandIn.Device.Screen.Top.BindingContext).IsBusy);
+	}
+
+	[Fact]
+	public async Task A_facebook_login_that_fails_falls_back_to_the_web_challenge()
+	{
+		await phone.SignOut();
+		await phone.Tap("Log in");
+		phone.User.Forms.Enqueue(new Dictionary<string, string> { ["email"] = "damien.roux@example.com", ["password"] = "wrong" });
+
+		await phone.Tap("Continuer avec Facebook");
+
+		var screen = await phone.Screen();
+		Assert.Contains("[browser]", screen);
+		Assert.Contains("Sign in with Facebook", screen);
 	}
 
 	[Theory]
