@@ -18,6 +18,7 @@ using Branevel.Mobile.ViewModels.Settings;
 using Branevel.Mobile.Views;
 using Branevel.Mobile.Views.Settings;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Controls.Hosting;
 using Microsoft.Maui.Hosting;
 
 namespace Branevel.Mobile;
