@@ -76,26 +76,7 @@ public sealed class Resources
 		}
 	}
 
-	static IEnumerable<Type> ResourceClasses()
-	{
-		foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
-		{
-			if (assembly.IsDynamic)
-				continue;
-			Type[] types;
-			try
-			{
-				types = assembly.GetTypes();
-			}
-			catch (ReflectionTypeLoadException e)
-			{
-				types = e.Types.Where(t => t != null).ToArray();
-			}
-			foreach (var type in types)
-				if (type.Name == "Resource" && !type.IsNested)
-					yield return type;
-		}
-	}
+	static IEnumerable<Type> ResourceClasses() => StandIn.Device.Phone.AppTypes().Where(t => t.Name == "Resource" && !t.IsNested);
 
 	static Dictionary<(string, string), string> Values()
 	{

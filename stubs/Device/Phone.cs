@@ -335,7 +335,7 @@ public static class Phone
 					&& (filter.DataHost == null || string.Equals(filter.DataHost, data.Host, StringComparison.OrdinalIgnoreCase)));
 	}
 
-	static IEnumerable<Type> AppTypes()
+	internal static IEnumerable<Type> AppTypes()
 	{
 		foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
 		{

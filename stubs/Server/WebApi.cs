@@ -68,38 +68,24 @@ internal static class WebApi
             return coupon == null ? Results.NoContent() : Results.Json(new { coupon });
         });
 
-        api.MapPost("/users/registerDeviceToken", async (HttpRequest request) =>
-        {
-            var body = await ReadBody<DeviceTokenBody>(request);
-            if (body == null || string.IsNullOrWhiteSpace(body.UserId) || string.IsNullOrWhiteSpace(body.DeviceToken))
-                return BadRequest("userId and deviceToken are required");
-            var user = state.UserOfAccessToken(StandInServerHost.Bearer(request));
-            if (user == null || user.Id != body.UserId) return Results.Json(new { error = "invalid_token" }, statusCode: 401);
-            lock (state.Gate)
+        // Register (enabled) or disable a device token of the user whose bearer token is sent.
+        foreach (var (path, enable) in new[] { ("/users/registerDeviceToken", true), ("/users/disableDeviceToken", false) })
+            api.MapPost(path, async (HttpRequest request) =>
             {
-                var rec = user.DeviceTokens.FirstOrDefault(t => t.DeviceToken == body.DeviceToken);
-                if (rec == null) user.DeviceTokens.Add(rec = new DeviceTokenRecord { DeviceToken = body.DeviceToken });
-                rec.Platform = body.Platform; rec.ApplicationName = body.ApplicationName; rec.PhoneType = body.PhoneType;
-                rec.Enabled = true; rec.UpdatedAt = DateTimeOffset.UtcNow;
-                return Results.Json(new { userId = user.Id, deviceToken = rec.DeviceToken, enabled = rec.Enabled, deviceTokens = user.DeviceTokens.Count });
-            }
-        });
-
-        api.MapPost("/users/disableDeviceToken", async (HttpRequest request) =>
-        {
-            var body = await ReadBody<DeviceTokenBody>(request);
-            if (body == null || string.IsNullOrWhiteSpace(body.UserId) || string.IsNullOrWhiteSpace(body.DeviceToken))
-                return BadRequest("userId and deviceToken are required");
-            var user = state.UserOfAccessToken(StandInServerHost.Bearer(request));
-            if (user == null || user.Id != body.UserId) return Results.Json(new { error = "invalid_token" }, statusCode: 401);
-            lock (state.Gate)
-            {
-                var rec = user.DeviceTokens.FirstOrDefault(t => t.DeviceToken == body.DeviceToken);
-                if (rec == null) user.DeviceTokens.Add(rec = new DeviceTokenRecord { DeviceToken = body.DeviceToken });
-                rec.Enabled = false; rec.UpdatedAt = DateTimeOffset.UtcNow;
-                return Results.Json(new { userId = user.Id, deviceToken = rec.DeviceToken, enabled = rec.Enabled, deviceTokens = user.DeviceTokens.Count });
-            }
-        });
+                var body = await ReadBody<DeviceTokenBody>(request);
+                if (body == null || string.IsNullOrWhiteSpace(body.UserId) || string.IsNullOrWhiteSpace(body.DeviceToken))
+                    return BadRequest("userId and deviceToken are required");
+                var user = state.UserOfAccessToken(StandInServerHost.Bearer(request));
+                if (user == null || user.Id != body.UserId) return Results.Json(new { error = "invalid_token" }, statusCode: 401);
+                lock (state.Gate)
+                {
+                    var rec = user.DeviceTokens.FirstOrDefault(t => t.DeviceToken == body.DeviceToken);
+                    if (rec == null) user.DeviceTokens.Add(rec = new DeviceTokenRecord { DeviceToken = body.DeviceToken });
+                    if (enable) { rec.Platform = body.Platform; rec.ApplicationName = body.ApplicationName; rec.PhoneType = body.PhoneType; }
+                    rec.Enabled = enable; rec.UpdatedAt = DateTimeOffset.UtcNow;
+                    return Results.Json(new { userId = user.Id, deviceToken = rec.DeviceToken, enabled = rec.Enabled, deviceTokens = user.DeviceTokens.Count });
+                }
+            });
 
         api.MapPost("/users/mobileapp/trackPushOpen", async (HttpRequest request) =>
         {
