@@ -63,8 +63,9 @@ internal static class FrontSite
             foreach (var shop in state.Data.Shops)
             {
                 var hasCode = shop.Deals.Count > 0;
-                var kind = shop.IsCashback && hasCode ? $"cashback {shop.CashbackValue} and a code"
-                    : shop.IsCashback ? $"cashback {shop.CashbackValue}"
+                var cashback = shop.CashbackValue + (shop.CashbackType == 0 ? " %" : " €");
+                var kind = shop.IsCashback && hasCode ? $"cashback {cashback} and a code"
+                    : shop.IsCashback ? $"cashback {cashback}"
                     : hasCode ? "a code" : "an offer";
                 if (shop.MobileAffiliateOpeningType == 2) kind += ", opens in the default browser";
                 sb.Append(Button($"{shop.Name}: {kind}", "openMerchantWebsite", new
