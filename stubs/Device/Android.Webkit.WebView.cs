@@ -40,12 +40,6 @@ public class WebView : Java.Lang.Object
 	/// <summary>The page shown; null until the first load ends.</summary>
 	public WebPage Page { get; private set; }
 
-	/// <summary>The scripts the app ran in the page, oldest first.</summary>
-	public List<string> EvaluatedScripts { get; } = [];
-
-	/// <summary>The load under way (or the last one).</summary>
-	public Task Loading { get; private set; } = Task.CompletedTask;
-
 	public string Url => history.Count > 0 ? history[^1] : null;
 
 	public void SetWebViewClient(WebViewClient webViewClient) => client = webViewClient;
@@ -74,10 +68,9 @@ public class WebView : Java.Lang.Object
 		Load(WebEngine.GetAsync(Url));
 	}
 
-	/// <summary>The page has no script engine: the script is kept and shown, and its value is null.</summary>
+	/// <summary>The page has no script engine: the script is shown, and its value is null.</summary>
 	public void EvaluateJavascript(string script, IValueCallback resultCallback)
 	{
-		EvaluatedScripts.Add(script);
 		Phone.Show("web view ran: " + script);
 		resultCallback?.OnReceiveValue(null);
 	}
@@ -103,7 +96,7 @@ public class WebView : Java.Lang.Object
 
 	void Load(Task<WebPage> loading, bool addToHistory = false)
 	{
-		Loading = Finish();
+		_ = Finish();
 
 		async Task Finish()
 		{

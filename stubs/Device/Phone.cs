@@ -212,30 +212,6 @@ public static class Phone
 		service.OnMessageReceived(new RemoteMessage(data, title, body));
 	}
 
-	/// <summary>Forgets everything: user, app, activities, what was shown, settings, cookies, accounts.</summary>
-	public static void Reset()
-	{
-		lock (Gate)
-		{
-			User = null;
-			Application = null;
-			Stack.Clear();
-			Toasts.Clear();
-			Notifications.Clear();
-			NotificationChannels.Clear();
-			InstalledPackages.Clear();
-			NotificationsEnabled = false;
-			SdkInt = 34;
-			foreach (Cookie cookie in Cookies.GetAllCookies())
-				cookie.Expired = true;
-			ProviderTokens.Clear();
-			StatusBarColor = null;
-			StatusBarDarkIcons = false;
-			pushToken = null;
-			Shown = null;
-		}
-	}
-
 	// ---- what the stand-ins use ----
 
 	internal static void Show(string line)
