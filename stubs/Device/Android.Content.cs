@@ -44,6 +44,7 @@ public enum TrimMemory
 public class Intent : Java.Lang.Object
 {
 	public const string ActionView = "android.intent.action.VIEW";
+	public const string ActionGetContent = "android.intent.action.GET_CONTENT";
 	public const string CategoryDefault = "android.intent.category.DEFAULT";
 	public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
 

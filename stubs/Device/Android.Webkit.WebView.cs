@@ -1,6 +1,7 @@
 // Stand-in for the Android SDK's WebView (no Android workload here): a web view on the phone's browser
 // engine (StandIn.Device.WebEngine), with its history, its client told when a page is finished, the
-// JavaScript interfaces the page's bridge buttons call, and the scripts the app runs in the page.
+// JavaScript interfaces the page's bridge buttons call, the scripts the app runs in the page, and the
+// chrome client asked for a chooser when a file input of the page is tapped.
 using System.Reflection;
 using Microsoft.Maui.Dispatching;
 using StandIn.Device;
@@ -19,6 +20,23 @@ public class WebViewClient : Java.Lang.Object
 	}
 }
 
+public class WebChromeClient : Java.Lang.Object
+{
+	/// <summary>A file input was tapped. Android's own shows no chooser (false); the page's input stays as it was.</summary>
+	public virtual bool OnShowFileChooser(WebView webView, IValueCallback filePathCallback, FileChooserParams fileChooserParams) => false;
+
+	public abstract class FileChooserParams : Java.Lang.Object
+	{
+		/// <summary>The intent that starts the phone's file chooser.</summary>
+		public abstract Content.Intent CreateIntent();
+	}
+
+	internal sealed class AnyFile : FileChooserParams
+	{
+		public override Content.Intent CreateIntent() => new(Content.Intent.ActionGetContent);
+	}
+}
+
 [AttributeUsage(AttributeTargets.Method)]
 public sealed class JavascriptInterfaceAttribute : Attribute
 {
@@ -30,6 +48,7 @@ public class WebView : Java.Lang.Object
 	readonly Dictionary<string, object> interfaces = [];
 	readonly IDispatcher dispatcher = Dispatcher.GetForCurrentThread();
 	WebViewClient client;
+	WebChromeClient chromeClient;
 
 	public WebView(Content.Context context)
 	{
@@ -43,6 +62,8 @@ public class WebView : Java.Lang.Object
 	public string Url => history.Count > 0 ? history[^1] : null;
 
 	public void SetWebViewClient(WebViewClient webViewClient) => client = webViewClient;
+
+	public void SetWebChromeClient(WebChromeClient webChromeClient) => chromeClient = webChromeClient;
 
 	public void AddJavascriptInterface(Java.Lang.Object obj, string name) => interfaces[name] = obj;
 
@@ -87,6 +108,14 @@ public class WebView : Java.Lang.Object
 
 	/// <summary>A person follows a link or sends a form of the page.</summary>
 	public void Open(string url) => LoadUrl(url);
+
+	/// <summary>A person taps a file input: the chrome client shows a chooser, and the file it hands back (or none) fills the input.</summary>
+	public void ChooseFile(WebField field) => chromeClient?.OnShowFileChooser(this, new ChosenFile(field), new WebChromeClient.AnyFile());
+
+	sealed class ChosenFile(WebField field) : Java.Lang.Object, IValueCallback
+	{
+		public void OnReceiveValue(Java.Lang.Object value) => field.Value = (value?.Value as Java.Lang.Object[])?.FirstOrDefault()?.ToString();
+	}
 
 	public void Submit(WebForm form)
 	{

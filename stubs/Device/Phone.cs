@@ -133,7 +133,8 @@ public static class Phone
 
 	/// <summary>
 	/// Starts an activity whose result goes back to the caller's OnActivityResult: Google sign-in and the
-	/// Facebook login ask the phone's user and the provider; any other intent is started as usual.
+	/// Facebook login ask the phone's user and the provider, the file chooser asks the user for a file;
+	/// any other intent is started as usual.
 	/// </summary>
 	public static void StartActivityForResult(Activity caller, Intent intent, int requestCode)
 	{
@@ -143,6 +144,7 @@ public static class Phone
 		{
 			Android.Gms.Auth.Api.SignIn.GoogleSignInClient.SignInAction => Android.Gms.Auth.Api.SignIn.GoogleSignInClient.RunSignInAsync,
 			Plugin.FacebookClient.FacebookClientImplementation.LoginAction => Plugin.FacebookClient.FacebookClientImplementation.RunLoginAsync,
+			Intent.ActionGetContent => ChooseFileAsync,
 			_ => null
 		};
 		if (run == null)
@@ -170,6 +172,15 @@ public static class Phone
 				}
 			});
 		}
+	}
+
+	/// <summary>The file chooser: the user names a file of this machine; Ok with its file URI, else Canceled.</summary>
+	static async Task<(Result, Intent)> ChooseFileAsync(Intent intent)
+	{
+		var form = await RequireUser().FillAsync("Choose a file", ["file"]);
+		if (form == null || !form.TryGetValue("file", out var file) || !File.Exists(file = file.Trim()))
+			return (Result.Canceled, null);
+		return (Result.Ok, new Intent(null, Android.Net.Uri.Parse(new Uri(Path.GetFullPath(file)).AbsoluteUri)));
 	}
 
 	/// <summary>True once the app has quit.</summary>

@@ -43,7 +43,7 @@ public static class Screen
 		if (Essentials.BrowserPage is { } browser)
 		{
 			text.AppendLine("[browser]");
-			RenderWeb(text, browser, "  ", url => _ = Essentials.BrowseAsync(WebEngine.GetAsync(url)), form => _ = Essentials.BrowseAsync(WebEngine.SubmitAsync(browser, form)), null);
+			RenderWeb(text, browser, "  ", url => _ = Essentials.BrowseAsync(WebEngine.GetAsync(url)), form => _ = Essentials.BrowseAsync(WebEngine.SubmitAsync(browser, form)), null, null);
 			return text.ToString();
 		}
 		var window = Window;
@@ -128,7 +128,7 @@ public static class Screen
 		if (Platform(view) is Android.Webkit.WebView web)
 		{
 			if (web.Page != null)
-				RenderWeb(text, web.Page, indent, web.Open, web.Submit, web.TapAction);
+				RenderWeb(text, web.Page, indent, web.Open, web.Submit, web.TapAction, web.ChooseFile);
 			return;
 		}
 		foreach (var child in children)
@@ -186,7 +186,7 @@ public static class Screen
 
 	static string Typed(string act, string value) => act.StartsWith("type:") ? act[5..] : value;
 
-	static void RenderWeb(StringBuilder text, WebPage page, string indent, Action<string> open, Action<WebForm> submit, Action<string> action)
+	static void RenderWeb(StringBuilder text, WebPage page, string indent, Action<string> open, Action<WebForm> submit, Action<string> action, Action<WebField> choose)
 	{
 		text.Append(indent).AppendLine($"web: {page.Title} <{page.Url}>");
 		foreach (var line in page.Lines)
@@ -201,7 +201,7 @@ public static class Screen
 			foreach (var field in form.Fields.Where(f => f.Type != "hidden"))
 			{
 				var shown = field.Type == "password" ? new string('*', field.Value?.Length ?? 0) : field.Value;
-				text.Append(indent).AppendLine($"  [{Target(field.Label ?? field.Name, a => field.Value = field.Type == "checkbox" ? (field.Value == null ? "true" : null) : Typed(a, field.Value))}] {field.Label}: {shown}");
+				text.Append(indent).AppendLine($"  [{Target(field.Label ?? field.Name, a => { if (field.Type == "file") choose?.Invoke(field); else field.Value = field.Type == "checkbox" ? (field.Value == null ? "true" : null) : Typed(a, field.Value); })}] {field.Label}: {shown}");
 			}
 			text.Append(indent).AppendLine($"  [{Target(form.SubmitLabel ?? "submit", _ => submit(form))}] <{form.SubmitLabel ?? "submit"}>");
 		}

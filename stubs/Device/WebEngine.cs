@@ -3,7 +3,8 @@
 // text, links, the buttons that call the app through the web view's bridge (data-payload) and forms.
 // A redirect or a form sent to a scheme other than http(s) (the app's callback) is not fetched: it ends
 // the load with that URL, which the phone delivers as an intent. The Android WebView stand-in, the
-// custom-tab browser and the MAUI WebView shown by the phone all load through it.
+// custom-tab browser and the MAUI WebView shown by the phone all load through it. A form with a file
+// input is sent as multipart/form-data, with the bytes of the file chosen for it.
 using System.Net;
 using System.Text.RegularExpressions;
 using System.Web;
@@ -67,10 +68,26 @@ public static class WebEngine
 			var query = string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value)));
 			return Task.FromResult(new WebPage { Url = action, ExternalUrl = action + (action.Contains('?') ? "&" : "?") + query });
 		}
+		if (form.Fields.Any(f => f.Type == "file"))
+			return SendAsync(HttpMethod.Post, action, Multipart(form));
 		if (string.Equals(form.Method, "post", StringComparison.OrdinalIgnoreCase))
 			return SendAsync(HttpMethod.Post, action, new FormUrlEncodedContent(fields));
 		var separator = action.Contains('?') ? "&" : "?";
 		return SendAsync(HttpMethod.Get, action + separator + string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))), null);
+	}
+
+	static MultipartFormDataContent Multipart(WebForm form)
+	{
+		var content = new MultipartFormDataContent();
+		foreach (var field in form.Fields.Where(f => f.Name != null))
+			if (field.Type != "file")
+				content.Add(new StringContent(field.Value ?? ""), field.Name);
+			else if (field.Value != null)
+			{
+				var path = new Uri(field.Value).LocalPath;
+				content.Add(new ByteArrayContent(File.ReadAllBytes(path)), field.Name, Path.GetFileName(path));
+			}
+		return content;
 	}
 
 	static bool IsHttp(string url) => url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase);

@@ -1,5 +1,6 @@
 // Stand-in for the shop's front site shown in the app's web view: one page offering, as buttons, each
-// action the site sends to the app through the web view's JavaScript bridge, and the merchant pages.
+// action the site sends to the app through the web view's JavaScript bridge, the merchant pages, and a
+// missing-cashback claim whose form sends a receipt file.
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
@@ -74,6 +75,7 @@ internal static class FrontSite
                 }));
             }
 
+            sb.Append("<p><a href=\"/claim\">Claim missing cashback</a></p>\n");
             sb.Append("<h2>App</h2>\n");
             sb.Append(Button("App infos", "appInfos", new { }));
             return Page("Telririo — front site stand-in", sb.ToString());
@@ -84,6 +86,18 @@ internal static class FrontSite
             var shop = int.TryParse(shopId, out var id) ? state.Data.Shops.FirstOrDefault(s => s.Id == id) : null;
             if (shop == null) return Page("Unknown shop", $"<p>No shop {Html(shopId)}.</p>", 404);
             return Page($"Shop {shop.Name} — merchant site stand-in", $"<p>Welcome to {Html(shop.Name)}. This page stands in for the merchant's site.</p>");
+        });
+
+        app.MapGet("/claim", () => Page("Missing cashback claim",
+            "<form method=\"post\" action=\"/claim\" enctype=\"multipart/form-data\">\n<label>Shop <input name=\"shop\"></label>\n<label>Receipt <input type=\"file\" name=\"receipt\"></label>\n<button>Send</button>\n</form>"));
+
+        app.MapPost("/claim", async (HttpRequest r) =>
+        {
+            var form = r.HasFormContentType ? await r.ReadFormAsync() : null;
+            var receipt = form?.Files["receipt"];
+            if (receipt == null || receipt.Length == 0)
+                return Page("Missing cashback claim", "<p>No receipt received.</p>", 400);
+            return Page("Missing cashback claim", $"<p>Claim received for {Html(form["shop"])}: receipt {Html(receipt.FileName)} ({receipt.Length} bytes).</p>");
         });
     }
 

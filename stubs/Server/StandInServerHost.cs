@@ -69,7 +69,7 @@ public static class StandInServerHost
                 using (var reader = new StreamReader(ctx.Request.Body, Encoding.UTF8, false, 4096, leaveOpen: true))
                     body = await reader.ReadToEndAsync();
                 ctx.Request.Body.Position = 0;
-                body = MaskPasswords(body);
+                body = ctx.Request.ContentType?.StartsWith("multipart/") == true ? $"({body.Length} characters of multipart form)" : MaskPasswords(body);
             }
             await next();
             var r = new ReceivedRequest(DateTimeOffset.UtcNow, ctx.Request.Method, ctx.Request.Path.Value,

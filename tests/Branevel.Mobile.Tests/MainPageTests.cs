@@ -102,4 +102,26 @@ public class MainPageTests(PhoneFixture phone)
 
 		Assert.Contains("Quitter l'application: Voulez-vous réellement quitter l'application ? [Oui|Non]", phone.User.Asked);
 	}
+
+	[Fact]
+	public async Task A_file_input_opens_the_chooser_and_the_chosen_file_reaches_the_site()
+	{
+		await phone.Home();
+		await phone.Tap("Claim missing cashback");
+
+		await phone.Tap("Receipt"); // nothing queued: the person cancels the chooser
+		var cancelled = await phone.Screen();
+		Assert.Equal("Choose a file", phone.User.Asked[^1]);
+		Assert.Contains("Missing cashback claim", cancelled);
+		Assert.DoesNotContain("file://", cancelled);
+
+		var receipt = Path.Combine(Path.GetTempPath(), $"receipt-{Guid.NewGuid():N}.txt");
+		File.WriteAllText(receipt, "ticket 42.50");
+		phone.User.Forms.Enqueue(new Dictionary<string, string> { ["file"] = receipt });
+		await phone.Tap("Receipt");
+		await phone.Type("Shop", "Maison Lumière");
+		await phone.Tap("Send");
+
+		Assert.Contains($"Claim received for Maison Lumière: receipt {Path.GetFileName(receipt)} (12 bytes).", await phone.Screen());
+	}
 }

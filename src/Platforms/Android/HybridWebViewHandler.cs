@@ -37,6 +37,7 @@ public class HybridWebViewHandler : ViewHandler<HybridWebView, global::Android.W
 		var webView = new global::Android.Webkit.WebView(Platform.AppContext);
 		webView.Settings.JavaScriptEnabled = true;
 		webView.SetWebViewClient(new HybridWebViewClient(this));
+		webView.SetWebChromeClient(new HybridWebChromeClient());
 		webView.AddJavascriptInterface(new JSBridge(this), "jsBridge");
 		return webView;
 	}
@@ -100,6 +101,19 @@ public class HybridWebViewHandler : ViewHandler<HybridWebView, global::Android.W
 		{
 			base.OnPageFinished(view, url);
 			_handler.VirtualView.CanGoBack = view.CanGoBack();
+		}
+	}
+
+	/// <summary>
+	/// Opens the phone's chooser for a file input of the page; MainActivity.OnActivityResult hands the chosen file back.
+	/// </summary>
+	private class HybridWebChromeClient : WebChromeClient
+	{
+		public override bool OnShowFileChooser(global::Android.Webkit.WebView webView, IValueCallback filePathCallback, FileChooserParams fileChooserParams)
+		{
+			MainActivity.mFilePathCallback = filePathCallback;
+			Platform.CurrentActivity.StartActivityForResult(fileChooserParams.CreateIntent(), MainActivity.FILECHOOSER_RESULTCODE);
+			return true;
 		}
 	}
 
