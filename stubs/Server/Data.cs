@@ -48,6 +48,8 @@ public sealed class UserRecord
     public string FirstName { get; set; }
     public string LastName { get; set; }
     public bool EmailConfirmed { get; set; }
+    /// <summary>The code of the e-mail confirmation link sent when the account was made by e-mail.</summary>
+    public string EmailConfirmationCode { get; set; }
     public string CreationDate { get; set; }
     public string Address { get; set; }
     public string Zip { get; set; }

@@ -1,6 +1,6 @@
 // Stand-in for the shop's front site shown in the app's web view: one page offering, as buttons, each
-// action the site sends to the app through the web view's JavaScript bridge, the merchant pages, and a
-// missing-cashback claim whose form sends a receipt file.
+// action the site sends to the app through the web view's JavaScript bridge, the merchant pages, the
+// e-mail confirmation link's page, and a missing-cashback claim whose form sends a receipt file.
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
@@ -43,10 +43,7 @@ internal static class FrontSite
             sb.Append("<h2>Account</h2>\n");
             if (user == null)
             {
-                sb.Append(Button("Log in", "login", new
-                {
-                    redirectToUrl = origin + "/", sponsorshipCode = (string)null, shopId = 0, partnerId = 0, registrationShopType = 0, hasConfirmedEmail = false,
-                }));
+                sb.Append(Button("Log in", "login", LoginData(origin, false)));
                 sb.Append(Button("Register", "register", RegisterData(origin, null)));
                 var sponsorship = state.Data.Sponsorships.FirstOrDefault();
                 if (sponsorship != null)
@@ -88,6 +85,15 @@ internal static class FrontSite
             return Page($"Shop {shop.Name} — merchant site stand-in", $"<p>Welcome to {Html(shop.Name)}. This page stands in for the merchant's site.</p>");
         });
 
+        app.MapGet("/confirm-email", (HttpRequest r) =>
+        {
+            var user = state.FindUserById(r.Query["userId"]);
+            if (user?.EmailConfirmationCode == null || user.EmailConfirmationCode != r.Query["c"])
+                return Page("E-mail confirmation", "<p class=\"error\">This confirmation link is not valid.</p>", 400);
+            user.EmailConfirmed = true;
+            return Page("E-mail confirmation", $"<p>The e-mail address {Html(user.Email)} is confirmed.</p>\n" + Button("Log in", "login", LoginData(Origin(r), true)));
+        });
+
         app.MapGet("/claim", () => Page("Missing cashback claim",
             "<form method=\"post\" action=\"/claim\" enctype=\"multipart/form-data\">\n<label>Shop <input name=\"shop\"></label>\n<label>Receipt <input type=\"file\" name=\"receipt\"></label>\n<button>Send</button>\n</form>"));
 
@@ -100,6 +106,11 @@ internal static class FrontSite
             return Page("Missing cashback claim", $"<p>Claim received for {Html(form["shop"])}: receipt {Html(receipt.FileName)} ({receipt.Length} bytes).</p>");
         });
     }
+
+    static object LoginData(string origin, bool hasConfirmedEmail) => new
+    {
+        redirectToUrl = origin + "/", sponsorshipCode = (string)null, shopId = 0, partnerId = 0, registrationShopType = 0, hasConfirmedEmail,
+    };
 
     static object RegisterData(string origin, string sponsorshipCode) => new
     {

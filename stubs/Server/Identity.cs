@@ -1,7 +1,8 @@
 // Stand-in for the shop's identity server: a plain OpenID Connect sign-in (discovery, keys, authorize
 // with PKCE, token, userinfo, end session), the account pages MauiAuthenticationBrowser opens
 // (/Account/Login, /Account/ExternalLoginChallenge, /Account/ExternalLoginConfirmationMobile) and the
-// token endpoints of the Facebook / Google sign-in SDK stand-ins (/provider/{name}/token).
+// token endpoints of the Facebook / Google sign-in SDK stand-ins (/provider/{name}/token). An account
+// made by e-mail is "sent" its confirmation link: the link is logged.
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
@@ -228,6 +229,7 @@ internal static class Identity
                 {
                     created = NewUser(state, email, firstName, null, flags);
                     created.Password = password;
+                    created.EmailConfirmationCode = StandInState.NewSecret(16);
                     state.Data.Users.Add(created);
                 }
             }
@@ -235,6 +237,9 @@ internal static class Identity
                 return LoginForm(ctx.Request, returnUrl, flags, "An account already uses this e-mail address.", email, firstName);
             log.LogInformation("registered {Email} as {Id}: newsletterOptIn={News} cguAccepted={Cgu} sponsorshipCode={Code} shopId={Shop} partnerId={Partner} registrationShopType={Type}",
                 created.Email, created.Id, created.NewsletterOptIn, created.CguAccepted, created.SponsorshipCode, created.ShopId, created.PartnerId, created.RegistrationShopType);
+            var link = First(ctx.Request.Query["callbackurl"], Origin(ctx.Request) + "/confirm-email?userId=userIdValue&c=codeValue&fce=1")
+                .Replace("userIdValue", Uri.EscapeDataString(created.Id)).Replace("codeValue", Uri.EscapeDataString(created.EmailConfirmationCode));
+            log.LogInformation("e-mail confirmation link sent to {Email}: {Link}", created.Email, link);
             SignIn(ctx, state, created);
             return Results.Redirect(target);
         });

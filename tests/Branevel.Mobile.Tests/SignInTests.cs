@@ -104,6 +104,31 @@ public class SignInTests(PhoneFixture phone)
 	}
 
 	[Fact]
+	public async Task The_confirmation_link_of_an_e_mail_sign_up_shows_the_confirmed_line_on_login()
+	{
+		await phone.SignOut();
+		using var http = new HttpClient();
+		await http.PostAsync(phone.Origin + "/Account/Login?register=1&cguAccepted=true", new FormUrlEncodedContent(new Dictionary<string, string>
+		{
+			["firstName"] = "Hugo", ["email"] = "hugo@example.com", ["password"] = "Hugo-2024"
+		}));
+		var user = phone.State.FindUserByEmail("hugo@example.com");
+		Task Open(string code) => phone.Ui(() => Phone.StartActivity(new Android.Content.Intent(Android.Content.Intent.ActionView,
+			Android.Net.Uri.Parse($"https://www.telririo.fr/confirm-email?userId={user.Id}&c={code}&fce=1"))));
+
+		await Open("wrong");
+		var refused = await phone.Screen();
+		Assert.Contains("This confirmation link is not valid.", refused);
+		Assert.DoesNotContain("<Log in>", refused);
+
+		await Open(user.EmailConfirmationCode);
+		await phone.Tap("Log in");
+		var screen = await phone.Screen();
+		Assert.Contains("[LoginView]", screen);
+		Assert.Contains("Votre e-mail a bien été confirmé. Connectez-vous !", screen);
+	}
+
+	[Fact]
 	public async Task Register_shows_the_sponsorship_the_legal_pages_and_goes_to_login()
 	{
 		await phone.SignOut();
