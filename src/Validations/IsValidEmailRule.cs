@@ -3,12 +3,11 @@ using System.Text.RegularExpressions;
 namespace Branevel.Mobile.Validations
 {
     /// <summary>
-    /// The pattern has no anchors, so any value that contains an address-shaped part anywhere in
-    /// its text passes.
+    /// The pattern is anchored, so only a value that is an address as a whole passes.
     /// </summary>
     public class IsValidEmailRule<T> : IValidationRule<T>
     {
-        private Regex EmailRegex { get; set; } = new Regex(@"[a-zA-Z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-zA-Z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-zA-Z0-9](?:[a-zA-Z0-9-]*[a-zA-Z0-9])?\.)+[a-zA-Z0-9](?:[a-zA-Z0-9-]*[a-zA-Z0-9])?");
+        private Regex EmailRegex { get; set; } = new Regex(@"^[a-zA-Z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-zA-Z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-zA-Z0-9](?:[a-zA-Z0-9-]*[a-zA-Z0-9])?\.)+[a-zA-Z0-9](?:[a-zA-Z0-9-]*[a-zA-Z0-9])?$");
 
         public string ValidationMessage { get; set; }
 

@@ -34,6 +34,7 @@ namespace Branevel.Mobile.ViewModels
         bool _isCashback;
         bool _isCode;
         bool _isOffer;
+        bool _isClosed;
         ShopNativeAppViewModel _shopNativeAppViewModel;
 
         public string LoadUrl
@@ -83,6 +84,7 @@ namespace Branevel.Mobile.ViewModels
             {
                 _isLaunchBrowserOutButtonEnabled = value;
                 OnPropertyChanged(nameof(IsLaunchBrowserOutButtonEnabled));
+                OnPropertyChanged(nameof(LaunchBrowserOutCommand));
             }
         }
 
@@ -151,7 +153,7 @@ namespace Branevel.Mobile.ViewModels
 
         /// <summary>
         /// Runs only once a scenario has enabled the button. A new command instance is created on
-        /// each read.
+        /// each read, and enabling the button raises its change so bindings read it again.
         /// </summary>
         public IAsyncCommand LaunchBrowserOutCommand => new AsyncCommand(LaunchBrowserOutAsync, canExecute: () => IsLaunchBrowserOutButtonEnabled);
 
@@ -292,14 +294,16 @@ namespace Branevel.Mobile.ViewModels
         }
 
         /// <summary>
-        /// The offer path never enables the button. After 3.2 s it leaves for the shop by itself.
+        /// The offer path never enables the button. After 3.2 s it leaves for the shop by itself,
+        /// unless the user has closed the screen meanwhile.
         /// </summary>
         private async void ScenarioAnimationOffer()
         {
             RedirectToShopMessage = AppResourcesExtend.Format(AppResources.MobileAppNative__BuyingInterstitial_RedirectionToShop, new object[] { _shopNativeAppViewModel.Name });
             IsOffer = true;
             await Task.Delay(3200);
-            await LaunchBrowserOutAsync();
+            if (!_isClosed)
+                await LaunchBrowserOutAsync();
         }
 
         private async Task LaunchBrowserOutAsync()
@@ -322,6 +326,7 @@ namespace Branevel.Mobile.ViewModels
 
         private Task CloseAsync()
         {
+            _isClosed = true;
             return _navigationService.CloseModalAsync(animate: true);
         }
     }

@@ -41,6 +41,10 @@ public class ConnectivityBasePage : BasePage
         base.OnDisappearing();
 
         BaseModel.IsNotConnected = Microsoft.Maui.Networking.Connectivity.NetworkAccess != NetworkAccess.Internet;
+
+        // SetStatusBar adds a new one at each appearing: the old ones go when the page disappears.
+        foreach (var statusBarBehavior in Behaviors.OfType<StatusBarBehavior>().ToList())
+            Behaviors.Remove(statusBarBehavior);
     }
 
     protected virtual void SetStatusBar()

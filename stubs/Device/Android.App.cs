@@ -108,7 +108,12 @@ public class Activity : Context
 /// <summary>A window shown over the current activity.</summary>
 public abstract class Dialog
 {
+	/// <summary>Raised when the user dismisses the dialog (back, or a tap outside it).</summary>
+	public event EventHandler CancelEvent;
+
 	public abstract void Show();
+
+	internal void Cancel() => CancelEvent?.Invoke(this, EventArgs.Empty);
 }
 
 /// <summary>A dialog with a title, a message and up to three buttons; the phone's user picks one.</summary>
@@ -130,7 +135,7 @@ public sealed class AlertDialog : Dialog
 	}
 
 	/// <summary>Asks the phone's user; the chosen button's handler runs (on the UI thread when there is one).
-	/// Dismissing the dialog runs none.</summary>
+	/// Dismissing the dialog runs none and cancels it.</summary>
 	public override void Show()
 	{
 		var user = Phone.RequireUser();
@@ -141,7 +146,10 @@ public sealed class AlertDialog : Dialog
 		{
 			var chosen = await user.ChooseAsync(title, message, buttons.Select(b => b.Text).ToList());
 			if (chosen == null)
+			{
+				Phone.OnUiThread(dispatcher, Cancel);
 				return;
+			}
 			var button = buttons.FirstOrDefault(b => b.Text == chosen);
 			if (button.Handler != null)
 				Phone.OnUiThread(dispatcher, () => button.Handler(this, new DialogClickEventArgs(button.Which)));
@@ -182,13 +190,17 @@ public sealed class AlertDialog : Dialog
 public enum PendingIntentFlags
 {
 	Mutable = 0x02000000,
-	Immutable = 0x04000000
+	Immutable = 0x04000000,
+	UpdateCurrent = 0x08000000
 }
 
 /// <summary>An intent the phone sends later on the app's behalf (e.g. when a notification is tapped).</summary>
 public sealed class PendingIntent
 {
-	readonly Intent intent;
+	/// <summary>As on Android, one pending intent per request code and intent, extras aside.</summary>
+	static readonly Dictionary<(int, Type, string, string), PendingIntent> Kept = new();
+
+	Intent intent;
 
 	PendingIntent(Intent intent) => this.intent = intent;
 
@@ -197,7 +209,17 @@ public sealed class PendingIntent
 		ArgumentNullException.ThrowIfNull(intent);
 		if (Phone.SdkInt >= 31 && (flags & (PendingIntentFlags.Immutable | PendingIntentFlags.Mutable)) == 0)
 			throw new ArgumentException("Targeting S+ (version 31 and above) requires that one of FLAG_IMMUTABLE or FLAG_MUTABLE be specified when creating a PendingIntent.");
-		return new PendingIntent(intent);
+		lock (Kept)
+		{
+			// An existing one is handed back with its own extras, unless UpdateCurrent gives it the new ones.
+			if (Kept.TryGetValue((requestCode, intent.ComponentType, intent.Action, intent.DataString), out var kept))
+			{
+				if (flags.HasFlag(PendingIntentFlags.UpdateCurrent))
+					kept.intent = intent;
+				return kept;
+			}
+			return Kept[(requestCode, intent.ComponentType, intent.Action, intent.DataString)] = new PendingIntent(intent);
+		}
 	}
 
 	internal bool Send() => Phone.StartActivity(intent);

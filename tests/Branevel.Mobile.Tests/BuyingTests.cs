@@ -60,6 +60,12 @@ public class BuyingTests(PhoneFixture phone)
 
 		await Task.Delay(3500);
 		Assert.Contains("[MainView]", await phone.Screen());
+
+		await phone.Tap("Librairie du Port");
+		await phone.Tap("Librairie du Port ×");
+
+		await Task.Delay(3500);
+		Assert.Contains("[MainView]", await phone.Screen());
 	}
 
 	[Fact]

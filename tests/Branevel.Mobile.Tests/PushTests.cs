@@ -28,6 +28,11 @@ public class PushTests(PhoneFixture phone)
 		Assert.Contains($"<{phone.Origin}/merchant/102>", await phone.Screen());
 		await PhoneFixture.Until(() => phone.State.PushOpens.Any(o => o.MessageId == "m-42"));
 		Assert.Contains(phone.State.PushOpens, o => o.CampaignId == 7 && o.TemplateId == 8);
+
+		await phone.Ui(() => Phone.ReceivePush(new Dictionary<string, string> { ["title"] = "Encore", ["body"] = "5% chez Maison Lumière", ["itbl"] = itbl.Replace("/merchant/102", "/merchant/101") }));
+		await phone.Ui(() => Phone.Tap(Phone.Notifications.Single(n => n.Text == "5% chez Maison Lumière")));
+
+		Assert.Contains($"<{phone.Origin}/merchant/101>", await phone.Screen());
 	}
 
 	[Fact]
@@ -58,6 +63,10 @@ public class PushTests(PhoneFixture phone)
 		var chosen = await Essentials.Ui.DispatchAsync(() => alert.Display("Notez l’application", "Les avis sont utiles", "Oui allons-y", "Non votez !", "Plus tard"));
 
 		Assert.Equal("Plus tard", chosen);
+
+		var dismissed = await Essentials.Ui.DispatchAsync(() => alert.Display("Notez l’application", "Les avis sont utiles", "Oui allons-y", "Non votez !", "Plus tard")).WaitAsync(TimeSpan.FromSeconds(5));
+
+		Assert.Equal("Plus tard", dismissed);
 	}
 
 	[Fact]

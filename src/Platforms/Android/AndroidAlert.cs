@@ -34,6 +34,7 @@ public class AndroidAlert : IAlert
 		});
 
 		Dialog dialog = builder.Create();
+		dialog.CancelEvent += (senderAlert, args) => tcs.TrySetResult(cancel);
 		dialog.Show();
 
 		return tcs.Task;

@@ -50,7 +50,7 @@ public class FCMService : FirebaseMessagingService
 			intent.PutExtra(key, data[key]);
 		}
 
-		var pendingIntent = PendingIntent.GetActivity(this, MainActivity.NOTIFICATION_ID, intent, PendingIntentFlags.Immutable);
+		var pendingIntent = PendingIntent.GetActivity(this, MainActivity.NOTIFICATION_ID, intent, PendingIntentFlags.Immutable | PendingIntentFlags.UpdateCurrent);
 		var notificationBuilder = new NotificationCompat.Builder(this, MainActivity.CHANNEL_ID)
 							  .SetSmallIcon(Resource.Drawable.logosplash)
 							  .SetColor(global::Android.Graphics.Color.ParseColor(Platform.AppContext.Resources.GetString(Resource.Color.colorPrimary)))
