@@ -209,16 +209,15 @@ public sealed class PendingIntent
 		ArgumentNullException.ThrowIfNull(intent);
 		if (Phone.SdkInt >= 31 && (flags & (PendingIntentFlags.Immutable | PendingIntentFlags.Mutable)) == 0)
 			throw new ArgumentException("Targeting S+ (version 31 and above) requires that one of FLAG_IMMUTABLE or FLAG_MUTABLE be specified when creating a PendingIntent.");
+		var key = (requestCode, intent.ComponentType, intent.Action, intent.DataString);
 		lock (Kept)
 		{
 			// An existing one is handed back with its own extras, unless UpdateCurrent gives it the new ones.
-			if (Kept.TryGetValue((requestCode, intent.ComponentType, intent.Action, intent.DataString), out var kept))
-			{
-				if (flags.HasFlag(PendingIntentFlags.UpdateCurrent))
-					kept.intent = intent;
-				return kept;
-			}
-			return Kept[(requestCode, intent.ComponentType, intent.Action, intent.DataString)] = new PendingIntent(intent);
+			if (!Kept.TryGetValue(key, out var kept))
+				return Kept[key] = new PendingIntent(intent);
+			if (flags.HasFlag(PendingIntentFlags.UpdateCurrent))
+				kept.intent = intent;
+			return kept;
 		}
 	}
 
