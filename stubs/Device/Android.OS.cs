@@ -29,6 +29,7 @@ public sealed class Bundle : Java.Lang.Object
 
 public enum BuildVersionCodes
 {
+	O = 26,
 	Tiramisu = 33
 }
 

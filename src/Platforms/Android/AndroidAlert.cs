@@ -28,7 +28,7 @@ public class AndroidAlert : IAlert
 			tcs.SetResult(secondButton);
 		});
 
-		builder.SetNeutralButton(cancel, (senderAlery, args) =>
+		builder.SetNeutralButton(cancel, (senderAlert, args) =>
 		{
 			tcs.SetResult(cancel);
 		});

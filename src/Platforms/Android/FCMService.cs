@@ -29,8 +29,8 @@ public class FCMService : FirebaseMessagingService
 		else if (notification != null)
 		{
 			// If there is a Notification get the title and body
-			messageBody = message.GetNotification().Body;
-			title = message.GetNotification().Title;
+			messageBody = notification.Body;
+			title = notification.Title;
 		}
 
 		if (!string.IsNullOrEmpty(messageBody) && !string.IsNullOrEmpty(title))

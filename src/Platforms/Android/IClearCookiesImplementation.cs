@@ -8,7 +8,7 @@ namespace Branevel.Mobile.Platforms.Android
     {
         public void Clear()
         {
-            global::Android.Webkit.CookieManager.Instance.RemoveAllCookie();
+            CookieManager.Instance.RemoveAllCookie();
         }
     }
 }

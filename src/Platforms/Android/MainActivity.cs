@@ -112,9 +112,7 @@ public class MainActivity : MauiAppCompatActivity
 	{
 		base.OnCreate(savedInstanceState);
 
-		var intent = Intent;
-
-		OnIntent(intent);
+		OnIntent(Intent);
 		HandleIntent(Intent);
 
 		CreateNotificationChannelIfNeeded();
@@ -171,7 +169,7 @@ public class MainActivity : MauiAppCompatActivity
 
 	private void CreateNotificationChannelIfNeeded()
 	{
-		if ((int)Build.VERSION.SdkInt >= 26)
+		if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
 		{
 			CreateNotificationChannel();
 		}
@@ -179,11 +177,10 @@ public class MainActivity : MauiAppCompatActivity
 
 	private void CreateNotificationChannel()
 	{
-		string channelId = CHANNEL_ID;
 		NotificationManager notificationManager = (NotificationManager)GetSystemService(NotificationService);
-		NotificationChannel channel = new NotificationChannel(channelId, "General", NotificationImportance.Max);
+		NotificationChannel channel = new NotificationChannel(CHANNEL_ID, "General", NotificationImportance.Max);
 		notificationManager.CreateNotificationChannel(channel);
-		FirebaseCloudMessagingImplementation.ChannelId = channelId;
+		FirebaseCloudMessagingImplementation.ChannelId = CHANNEL_ID;
 	}
 }
 

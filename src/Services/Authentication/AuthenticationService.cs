@@ -98,7 +98,7 @@ public class AuthenticationService: IAuthenticationService
         });
 
         this._googleSignInOptions = new GoogleSignInOptions.Builder(GoogleSignInOptions.DefaultSignIn)
-            .RequestServerAuthCode(Platform.AppContext.Resources!.GetString(2131755106)!)
+            .RequestServerAuthCode(Platform.AppContext.Resources!.GetString(Resource.String.server_client_id)!)
             .RequestEmail().Build();
     }
 
