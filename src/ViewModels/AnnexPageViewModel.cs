@@ -35,7 +35,7 @@ namespace Branevel.Mobile.ViewModels
             {
                 // Not awaited: the fetch runs in the background while the base initialization
                 // continues.
-                GetAnnexPageAsync(annexPageId.Value).WorkAsync(OnGetAnnexPageAsyncAsyncFailed);                
+                GetAnnexPageAsync(annexPageId.Value).WorkAsync(OnGetAnnexPageAsyncFailed);                
             }
 
             return base.InitializeAsync(navigationData);
@@ -49,7 +49,7 @@ namespace Branevel.Mobile.ViewModels
             Title = annexPageId == AnnexPageEnum.PrivacyPolicy ? AppResources.Register__PrivacyPolicyTitle : annexPageId == AnnexPageEnum.CGU ? AppResources.Register__CguTitle : string.Empty;
         }
 
-        public void OnGetAnnexPageAsyncAsyncFailed(Task task)
+        public void OnGetAnnexPageAsyncFailed(Task task)
         {
         }
 

@@ -174,14 +174,10 @@ namespace Branevel.Mobile.ViewModels
 
         public override async Task InitializeAsync(object navigationData)
         {
-            if (navigationData is XamarinAngularOpenMerchantWebsiteDTO)
+            if (navigationData is XamarinAngularOpenMerchantWebsiteDTO angularObject)
             {
-                XamarinAngularOpenMerchantWebsiteDTO angularObject = navigationData as XamarinAngularOpenMerchantWebsiteDTO;
-                if (navigationData != null)
-                {
-                    LoadUrl = angularObject.redirectToUrl;
-                    await GetSetShopInfosAndCopyDealAsync(angularObject);
-                }
+                LoadUrl = angularObject.redirectToUrl;
+                await GetSetShopInfosAndCopyDealAsync(angularObject);
             }
 
             await base.InitializeAsync(navigationData);
@@ -201,12 +197,11 @@ namespace Branevel.Mobile.ViewModels
             {
                 // Only the first open deal with a non-blank coupon is copied. The clipboard is
                 // written before any animation starts.
-                var c = shopNativeAppViewModel.Deals.FirstOrDefault(c => c.Open && !string.IsNullOrWhiteSpace(c.Coupon));
-                if (c != null)
+                var deal = shopNativeAppViewModel.Deals.FirstOrDefault(c => c.Open && !string.IsNullOrWhiteSpace(c.Coupon));
+                if (deal != null)
                 {
-                    var valueCode = c.Coupon;
                     isCode = true;
-                    await Clipboard.SetTextAsync(valueCode);
+                    await Clipboard.SetTextAsync(deal.Coupon);
                 }
             }
 
@@ -241,7 +236,7 @@ namespace Branevel.Mobile.ViewModels
             {
                 _shopNativeAppViewModel = value;
                 OnPropertyChanged(nameof(ShopNativeAppViewModel));
-                CookiesWarningMessage = AppResourcesExtend.Format(AppResources.MobileAppNative__BuyingInterstitial_Cookies_Warning, new object[] { _shopNativeAppViewModel.Name });
+                CookiesWarningMessage = AppResourcesExtend.Format(AppResources.MobileAppNative__BuyingInterstitial_Cookies_Warning, _shopNativeAppViewModel.Name);
             }
         }
 
@@ -299,7 +294,7 @@ namespace Branevel.Mobile.ViewModels
         /// </summary>
         private async void ScenarioAnimationOffer()
         {
-            RedirectToShopMessage = AppResourcesExtend.Format(AppResources.MobileAppNative__BuyingInterstitial_RedirectionToShop, new object[] { _shopNativeAppViewModel.Name });
+            RedirectToShopMessage = AppResourcesExtend.Format(AppResources.MobileAppNative__BuyingInterstitial_RedirectionToShop, _shopNativeAppViewModel.Name);
             IsOffer = true;
             await Task.Delay(3200);
             if (!_isClosed)

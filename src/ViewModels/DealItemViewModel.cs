@@ -17,8 +17,8 @@ namespace Branevel.Mobile.ViewModels
         private string _coupon;
         private int _id;
         private bool _isCumulativeCashback;
-        public bool _noMoreUniqueCouponsAvailable;
-        public bool _isUniqueCouponsHide;
+        private bool _noMoreUniqueCouponsAvailable;
+        private bool _isUniqueCouponsHide;
 
         public DealItemViewModel()
         {

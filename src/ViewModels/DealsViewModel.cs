@@ -119,22 +119,22 @@ namespace Branevel.Mobile.ViewModels
 
             DealItems = new ObservableCollection<DealItemViewModel>();
 
-            foreach (DealViewModel c in deals)
+            foreach (DealViewModel deal in deals)
             {
                 // A deal with no value shows free delivery if flagged, otherwise a gift. A row
                 // counts as cumulative only when the shop has cumulative cashback and the deal is
                 // not marked otherwise. Unique-code deals start hidden unless open.
                 DealItems.Add(new DealItemViewModel
                 {
-                    Id = c.Id,
-                    Coupon = c.Coupon,
-                    Title = c.Title,
-                    Value = c.DealValue,
-                    IsFreeDelivery = string.IsNullOrWhiteSpace(c.DealValue) && c.IsFreeDelivery,
-                    IsGift = string.IsNullOrWhiteSpace(c.DealValue) && !c.IsFreeDelivery,
-                    Conditions = GetDealFormattedConditions(c.Conditions, c.ExpirationDateString),
-                    IsCumulativeCashback = shopNativeAppViewModel.IsCashback && shopNativeAppViewModel.IsCumulativeCashback && !c.IsNotCumulative,
-                    IsUniqueCouponsHide = c.IsUniqueCoupons && !c.Open,
+                    Id = deal.Id,
+                    Coupon = deal.Coupon,
+                    Title = deal.Title,
+                    Value = deal.DealValue,
+                    IsFreeDelivery = string.IsNullOrWhiteSpace(deal.DealValue) && deal.IsFreeDelivery,
+                    IsGift = string.IsNullOrWhiteSpace(deal.DealValue) && !deal.IsFreeDelivery,
+                    Conditions = GetDealFormattedConditions(deal.Conditions, deal.ExpirationDateString),
+                    IsCumulativeCashback = shopNativeAppViewModel.IsCashback && shopNativeAppViewModel.IsCumulativeCashback && !deal.IsNotCumulative,
+                    IsUniqueCouponsHide = deal.IsUniqueCoupons && !deal.Open,
                     NoMoreUniqueCouponsAvailable = false
                 });
             }
@@ -179,8 +179,7 @@ namespace Branevel.Mobile.ViewModels
                 {
                     // Targets the last StackLayout under the expander's parent, so the bottom of
                     // the opened conditions is brought into view.
-                    IVisualTreeElement desendant = expander.Parent.GetVisualTreeDescendants().Where(x => x is StackLayout).LastOrDefault();
-                    Element bottomBarElement = desendant as Element;
+                    Element bottomBarElement = expander.Parent.GetVisualTreeDescendants().Where(x => x is StackLayout).LastOrDefault() as Element;
                     await Task.Delay(100);
                     await scrollView.ScrollToAsync(bottomBarElement, ScrollToPosition.MakeVisible, false);
                 }

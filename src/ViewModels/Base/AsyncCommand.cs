@@ -127,7 +127,7 @@ namespace Branevel.Mobile.ViewModels.Base
                     // Set before the await, so a call made while the delegate is pending sees
                     // CanExecute return false and does nothing.
                     _isExecuting = true;
-                    await _execute(parameter); ;
+                    await _execute(parameter);
                 }
                 finally
                 {

@@ -55,9 +55,9 @@ namespace Branevel.Mobile.ViewModels.Base
                 _isBusy = value;
                 OnPropertyChanged("IsBusy");
                 if (_isBusy)
-                    BackgroundColor = Application.Current.Resources[("MainColor")] as Color;
+                    BackgroundColor = Application.Current.Resources["MainColor"] as Color;
                 else
-                    BackgroundColor = Application.Current.Resources[("WhiteColor")] as Color;
+                    BackgroundColor = Application.Current.Resources["WhiteColor"] as Color;
             }
         }
         public Color BackgroundColor
@@ -163,9 +163,8 @@ namespace Branevel.Mobile.ViewModels.Base
         {
             if (navigationData is not null)
             {
-                if (navigationData is XamarinAngularRegisterDTO)
+                if (navigationData is XamarinAngularRegisterDTO registerDTO)
                 {
-                    var registerDTO = navigationData as XamarinAngularRegisterDTO;
                     _returnUrl = registerDTO.redirectToUrl;
                     _sponsorshipCode = registerDTO.sponsorshipCode;
                     _shopId = registerDTO.shopId;
@@ -176,9 +175,8 @@ namespace Branevel.Mobile.ViewModels.Base
                     NewsletterOptIn.Value = registerDTO.newsletterOptIn;
                     TermsAndConditions.Value = registerDTO.cguAccepted;
                 }
-                if (navigationData is XamarinAngularLoginDTO)
+                if (navigationData is XamarinAngularLoginDTO loginDTO)
                 {
-                    var loginDTO = navigationData as XamarinAngularLoginDTO;
                     _returnUrl = loginDTO.redirectToUrl;
                     _sponsorshipCode = loginDTO.sponsorshipCode;
                     _shopId = loginDTO.shopId;
