@@ -1,3 +1,4 @@
+using Microsoft.Maui.ApplicationModel;
 using Branevel.Mobile.Resources;
 using Branevel.Mobile.Services.Navigation;
 using Branevel.Mobile.Services.PushNotification;
@@ -34,22 +35,22 @@ public partial class App : Microsoft.Maui.Controls.Application
 
         base.OnResume();
 
-        Microsoft.Maui.Networking.Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
+        Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
 
         await CheckPermissionPushAndRegisterOrUnregisterIfNeeded();
     }
 
     protected override void OnSleep()
     {
-        Microsoft.Maui.Networking.Connectivity.ConnectivityChanged -= Connectivity_ConnectivityChanged;
+        Connectivity.ConnectivityChanged -= Connectivity_ConnectivityChanged;
     }
 
     protected override async void OnResume()
     {
         MessagingCenter.Send(this, "HybridViewBrowserVisibilityVisible");
 
-        Microsoft.Maui.Networking.Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
-        MessagingCenter.Send(this, "ConnectivityChanged", Microsoft.Maui.Networking.Connectivity.NetworkAccess != Microsoft.Maui.Networking.NetworkAccess.Internet);
+        Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
+        MessagingCenter.Send(this, "ConnectivityChanged", Connectivity.NetworkAccess != NetworkAccess.Internet);
 
         await CheckPermissionPushAndRegisterOrUnregisterIfNeeded();
     }
@@ -58,17 +59,17 @@ public partial class App : Microsoft.Maui.Controls.Application
     {
         try
         {
-            if (!string.IsNullOrWhiteSpace(_storeUserData.CurrentUserInfo?.Id) && _storeUserData.CurrentPermissionStatusForPush != Microsoft.Maui.ApplicationModel.PermissionStatus.Unknown)
+            if (!string.IsNullOrWhiteSpace(_storeUserData.CurrentUserInfo?.Id) && _storeUserData.CurrentPermissionStatusForPush != PermissionStatus.Unknown)
             {
-                Microsoft.Maui.ApplicationModel.PermissionStatus currentStatus = await _pushNotificationService.CheckPermission();
+                PermissionStatus currentStatus = await _pushNotificationService.CheckPermission();
 
-                if (currentStatus != Microsoft.Maui.ApplicationModel.PermissionStatus.Unknown && currentStatus != _storeUserData.CurrentPermissionStatusForPush)
+                if (currentStatus != PermissionStatus.Unknown && currentStatus != _storeUserData.CurrentPermissionStatusForPush)
                 {
-                    if (currentStatus == Microsoft.Maui.ApplicationModel.PermissionStatus.Granted)
+                    if (currentStatus == PermissionStatus.Granted)
                     {
                         await _userService.RegisterDevice();
                     }
-                    else if (currentStatus == Microsoft.Maui.ApplicationModel.PermissionStatus.Denied)
+                    else if (currentStatus == PermissionStatus.Denied)
                     {
                         await _userService.UnRegisterDevice();
                     }
@@ -89,9 +90,9 @@ public partial class App : Microsoft.Maui.Controls.Application
         base.OnAppLinkRequestReceived(uri);
     }
 
-    private void Connectivity_ConnectivityChanged(object sender, Microsoft.Maui.Networking.ConnectivityChangedEventArgs connectivityChangedEventArgs)
+    private void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs connectivityChangedEventArgs)
     {
-        bool isDisconnected = connectivityChangedEventArgs.NetworkAccess != Microsoft.Maui.Networking.NetworkAccess.Internet;
+        bool isDisconnected = connectivityChangedEventArgs.NetworkAccess != NetworkAccess.Internet;
 
         if (!isDisconnected)
         {

@@ -31,7 +31,7 @@ public class ConnectivityBasePage : BasePage
     {
         base.OnAppearing();
 
-        BaseModel.IsNotConnected = Microsoft.Maui.Networking.Connectivity.NetworkAccess != NetworkAccess.Internet;
+        BaseModel.IsNotConnected = Connectivity.NetworkAccess != NetworkAccess.Internet;
 
         SetStatusBar();
 	}
@@ -40,7 +40,7 @@ public class ConnectivityBasePage : BasePage
     {
         base.OnDisappearing();
 
-        BaseModel.IsNotConnected = Microsoft.Maui.Networking.Connectivity.NetworkAccess != NetworkAccess.Internet;
+        BaseModel.IsNotConnected = Connectivity.NetworkAccess != NetworkAccess.Internet;
 
         // SetStatusBar adds a new one at each appearing: the old ones go when the page disappears.
         foreach (var statusBarBehavior in Behaviors.OfType<StatusBarBehavior>().ToList())

@@ -60,9 +60,9 @@ public partial class MainView : ConnectivityBasePage
         if (isConnected)
         {
             // reload site
-            var tmp = Model.Source;
+            var source = Model.Source;
             Model.Source = null;
-            Model.Source = tmp;
+            Model.Source = source;
         }
     }
 

@@ -14,14 +14,14 @@ namespace Branevel.Mobile.Views
 			BindingContext = registerViewModel;
 		}
 
-		async void TapGestureRecognizer_OnCguLabelTapped(System.Object sender, Microsoft.Maui.Controls.TappedEventArgs e)
+		async void TapGestureRecognizer_OnCguLabelTapped(object sender, TappedEventArgs e)
 		{
 			var height = (sender as Label).Height;
 			var position = e.GetPosition((View) sender);
 			if (position.HasValue)
 			{
 				var yPosition = position.Value.Y;
-				var viewModel = (this.BindingContext as RegisterViewModel);
+				var viewModel = BindingContext as RegisterViewModel;
 				if (yPosition < height / 2)
 				{
 					await viewModel.OpenCgu();

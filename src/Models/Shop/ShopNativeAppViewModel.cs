@@ -4,7 +4,7 @@ namespace Branevel.Mobile.Models.Shop
 {
     public class ShopNativeAppViewModel : ICashbackDescriptionViewModel, ICashBackViewModel
     {
-        public System.Collections.Generic.ICollection<DealViewModel> Deals { get; set; }
+        public ICollection<DealViewModel> Deals { get; set; }
         public CashbackDescriptionViewModel CashbackDescription { get; set; }
         public ConditionsViewModel CashbackConditions { get; set; }
         public string CashbackInfos { get; set; }
@@ -25,8 +25,8 @@ namespace Branevel.Mobile.Models.Shop
 
     public class CashbackDescriptionViewModel
     {
-        public System.Collections.Generic.List<CashbackStaticDescriptionsViewModel> StaticList { get; set; }
-        public System.Collections.Generic.List<CashbackDynamicDescriptionsViewModel> Dynamic { get; set; }
+        public List<CashbackStaticDescriptionsViewModel> StaticList { get; set; }
+        public List<CashbackDynamicDescriptionsViewModel> Dynamic { get; set; }
     }
 
     public class CashbackStaticDescriptionsViewModel
@@ -38,12 +38,12 @@ namespace Branevel.Mobile.Models.Shop
     public class CashbackDynamicDescriptionsViewModel
     {
         public string Value { get; set; }
-        public System.Collections.Generic.List<string> Descriptions { get; set; }
+        public List<string> Descriptions { get; set; }
     }
 
     public class ConditionsViewModel
     {
         public string Static { get; set; }
-        public System.Collections.Generic.List<string> Dynamic { get; set; }
+        public List<string> Dynamic { get; set; }
     }
 }

@@ -47,10 +47,10 @@ namespace Branevel.Mobile.Services.Authentication
                 }
 
                 oidcUrl = oidcUrl.Replace(GlobalSetting.Instance.BaseIdentityEndpoint ?? "", string.Empty);
-                var here = HttpUtility.UrlEncode(oidcUrl) ?? "";
-                var addquery = HttpUtility.UrlEncode(additionalQueryString) ?? "";
+                var returnUrl = HttpUtility.UrlEncode(oidcUrl) ?? "";
+                var encodedAdditionalQueryString = HttpUtility.UrlEncode(additionalQueryString) ?? "";
                 
-                result = identityEndpoint + "/Account/Login?returnurl=" + here + addquery;
+                result = identityEndpoint + "/Account/Login?returnurl=" + returnUrl + encodedAdditionalQueryString;
             }
             else
             {
@@ -98,12 +98,12 @@ namespace Branevel.Mobile.Services.Authentication
                 PrefersEphemeralWebBrowserSession = IsPrivateBrowser
             });
             
-            var dictionnary = new Dictionary<string, string>();
+            var dictionary = new Dictionary<string, string>();
             if (result != null && result.Properties != null)
             {
-                dictionnary = result.Properties;
+                dictionary = result.Properties;
             }
-            return dictionnary;
+            return dictionary;
         }
 
         public async Task<BrowserResult> InvokeAsync(BrowserOptions options, CancellationToken cancellationToken = default)
