@@ -19,7 +19,7 @@ public class BuyingBrowserService
             return;
         }
 
-        var mainColor = Microsoft.Maui.Controls.Application.Current.Resources[ColorEnum.MainColor.ToString()] as Microsoft.Maui.Graphics.Color;
+        var mainColor = Application.Current.Resources[ColorEnum.MainColor.ToString()] as Color;
         var options = new BrowserLaunchOptions
         {
             PreferredControlColor = mainColor,
@@ -27,6 +27,6 @@ public class BuyingBrowserService
             LaunchMode = BrowserLaunchMode.SystemPreferred,
             TitleMode = BrowserTitleMode.Show
         };
-        await Microsoft.Maui.ApplicationModel.Browser.Default.OpenAsync(uri, options);
+        await Browser.Default.OpenAsync(uri, options);
     }
 }
